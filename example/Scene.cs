@@ -23,9 +23,9 @@ public class Scene
     {
         CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
         Engine.Reset();
-        Object("Main Camera", null, 0, 3, -10).AddComponent<Camera>().gameObject.tag = "MainCamera";
+        Place("Main Camera", null, 0, 3, -10).AddComponent<Camera>().gameObject.tag = "MainCamera";
 
-        var zombieObject = Object("Zombie", null, 0, 0, 0);
+        var zombieObject = Place("Zombie", null, 0, 0, 0);
         var sounds = zombieObject.AddComponent<AudioController>();
         sounds.ASource = zombieObject.AddComponent<AudioSource>();
         sounds.GameSounds.Add(Sounds("PoyavlenieGroba", false, 1, 2, 1.5f));
@@ -34,18 +34,18 @@ public class Scene
         zombie = zombieObject.AddComponent<Zombie>();
         zombie.AudioControllerScript = sounds;
 
-        var model = Object("zombie", zombieObject, 0, 0, 0);
+        var model = Place("zombie", zombieObject, 0, 0, 0);
         Clips(model, "idle*", "dropEye", "scratch", "sleepStart2", "sleepIdle2*", "sleepEnd2", "eat", "shoot", "walk",
             "baseballStart", "baseballWait*", "baseballHit", "swipeStart", "swipeNoHead", "swipeWalk", "swipeEnd",
             "swipeMoveZombie", "swipeRollHead", "chestIdle*", "chestWin", "chestLoose", "listening*", "talking*");
         var switcher = model.AddComponent<AnimSwitcher>();
         switcher.Anim = model.animation;
         switcher.CallingGO = zombieObject;
-        Box(Object("ToonyZombie Spine", model, 0, 3.2f, 0, 8), 1, 0.6f, 1);
-        zombie.RagdollActivator = Box(Object("ZombieCollider", model, 0, 1.4f, 0, 8), 2, 2.8f, 1).gameObject;
+        Box(Place("ToonyZombie Spine", model, 0, 3.2f, 0, 8), 1, 0.6f, 1);
+        zombie.RagdollActivator = Box(Place("ZombieCollider", model, 0, 1.4f, 0, 8), 2, 2.8f, 1).gameObject;
         foreach (var (bone, x, y) in new[] { ("Pelvis", 0f, 1.2f), ("LeftArm", -1.2f, 2.2f), ("RightArm", 1.2f, 2.2f) })
         {
-            var boneObject = Object(bone, model, x, y, 0, 8);
+            var boneObject = Place(bone, model, x, y, 0, 8);
             var body = boneObject.AddComponent<Rigidbody>();
             body.useGravity = false;
             body.isKinematic = true;
@@ -55,20 +55,20 @@ public class Scene
             zombie.RagdollCols.Add(collider);
         }
 
-        zombie.dummy = Object("dummy", null, 0, 0, 0).transform;
+        zombie.dummy = Place("dummy", null, 0, 0, 0).transform;
         zombie.dummy.gameObject.AddComponent<SpringJoint>();
         zombie.dummy.gameObject.active = false;
-        Box(Object("DragPlane", null, 0, 3, 3, 9), 40, 40, 0.2f);
+        Box(Place("DragPlane", null, 0, 3, 3, 9), 40, 40, 0.2f);
         foreach (var panel in new[] { "PanelLeft", "PanelRight", "PanelTop", "PanelBottom" })
         {
-            var slider = Object(panel, null, 0, 0, 0).AddComponent<SpringPosition>();
+            var slider = Place(panel, null, 0, 0, 0).AddComponent<SpringPosition>();
             slider.enabled = false;
             zombie.PanelSliders.Add(slider);
         }
 
         zombie.HitParticles = Engine.Prefab(new GameObject("HitParticles"));
         zombie.ShootParticles = Engine.Prefab(new GameObject("ShootParticles"));
-        zombie.Crack = Clips(Object("Crack", null, 0.5f, 3.4f, 0), "crack");
+        zombie.Crack = Clips(Place("Crack", null, 0.5f, 3.4f, 0), "crack");
         Resources.assets["Coffin"] = Engine.Prefab(Clips(new GameObject("Coffin"), "sleepIdle2*", "sleepEnd2"));
         Resources.assets["Bate"] = Engine.Prefab(Clips(new GameObject("Bate"), "baseballWait*", "baseballHit"));
         Resources.assets["Food"] = Engine.Prefab(new GameObject("Food"));
@@ -77,7 +77,7 @@ public class Scene
         var chests = chestGame.AddComponent<ChestController>();
         chests.Bats = Engine.Prefab(new GameObject("Bats"));
         for (int i = 0; i < 3; i++)
-            chests.Chests.Add(Clips(Box(Object(i.ToString(), chestGame, 3 * i - 3, 0.5f, -2, 10), 2, 1.5f, 1).gameObject,
+            chests.Chests.Add(Clips(Box(Place(i.ToString(), chestGame, 3 * i - 3, 0.5f, -2, 10), 2, 1.5f, 1).gameObject,
                 "chestOpenWin", "chestOpenLoose", "chestDisappear"));
         Resources.assets["ChestGame"] = Engine.Prefab(chestGame);
 
@@ -93,14 +93,14 @@ public class Scene
 
         viewport = new GameObject("Viewport Camera").AddComponent<Camera>();
         var anchors = viewport.gameObject.AddComponent<UIViewport>();
-        anchors.topLeft = Object("TopLeft", null, 2, 7, 0).transform;
-        anchors.bottomRight = Object("BottomRight", null, 6, 4, 0).transform;
+        anchors.topLeft = Place("TopLeft", null, 2, 7, 0).transform;
+        anchors.bottomRight = Place("BottomRight", null, 6, 4, 0).transform;
 
         Engine.Step(Frame);
         shown.AddRange(Engine.objects);
     }
 
-    static GameObject Object(string name, GameObject parent, float x, float y, float z, int layer = 0)
+    static GameObject Place(string name, GameObject parent, float x, float y, float z, int layer = 0)
     {
         var created = new GameObject(name) { layer = layer };
         created.transform.parent = parent?.transform;
