@@ -46,12 +46,12 @@ namespace UnityEngine
             return original;
         }
 
-        internal static IEnumerable<GameObject> Tree(GameObject root) =>
-            root.transform.children.SelectMany(c => Tree(c.gameObject)).Prepend(root);
+        internal static List<GameObject> Tree(GameObject root) =>
+            root.transform.children.SelectMany(c => Tree(c.gameObject)).Prepend(root).ToList();
 
         internal static void Enter(GameObject root)
         {
-            var entering = Tree(root).ToList();
+            var entering = Tree(root);
             objects.AddRange(entering);
             entering.SelectMany(g => g.components).ToList().ForEach(c => Call(c, "Awake"));
         }
