@@ -76,7 +76,8 @@ public static class AudioRecorderAndroid
         }
         byte[] wav = File.ReadAllBytes(filePath);
         int byteRate = 0, dataSize = -1;
-        for (int at = 12; at + 8 <= wav.Length && wav.Length > 12 && Encoding.ASCII.GetString(wav, 0, 4) == "RIFF"; at += 8 + BitConverter.ToInt32(wav, at + 4))
+        bool riff = wav.Length >= 12 && Encoding.ASCII.GetString(wav, 0, 4) == "RIFF";
+        for (int at = 12; riff && at + 8 <= wav.Length; at += 8 + BitConverter.ToInt32(wav, at + 4))
         {
             string chunk = Encoding.ASCII.GetString(wav, at, 4);
             if (chunk == "fmt ")
