@@ -46,7 +46,7 @@ public class GameSound
             src.Play();
             return true;
         }
-        else if (Loop)
+        else if (Loop && Sounds.Count > 0)
         {
             Play(src);
             return true;

@@ -80,8 +80,9 @@ public class MusicController : MonoBehaviour
 
     public void PlayRecording()
     {
-        // Only a null name is caught here, so nothing plays until a recording has finished.
-        if (SoundFileName == null)
+        // An unset name, null or the empty string the inspector leaves, is caught here, so nothing
+        // plays until a recording has finished.
+        if (string.IsNullOrEmpty(SoundFileName))
         {
             Output += "attempted to play a file that doesn't yet exist\n";
             return;
@@ -125,6 +126,9 @@ public class MusicController : MonoBehaviour
     public void StartRecordFail(string error)
     {
         Output = Output + "StartRecord: " + error + "\n";
+        Zombie.Instance.ChangeState(0);
+        IsRecording = false;
+        Zombie.Instance.RecButton.isChecked = false;
     }
 
     public void StopRecordFail(string error)

@@ -17,18 +17,32 @@ public static class AudioRecorderAndroid
 {
     const int SampleRate = 8000;
 
+    /// <summary>
+    /// The host says whether the device lets the app use its microphone.
+    /// </summary>
+    public static bool microphoneAllowed = true;
+
     static string recordingPath;
     static float startTime;
 
     public static void startRecording(string filePath)
     {
-        if (!Directory.Exists(Path.GetDirectoryName(filePath)))
+        if (!microphoneAllowed || !Directory.Exists(Path.GetDirectoryName(filePath)))
         {
-            AudioRecorderAndroidManager.startRecordingFailedEvent?.Invoke("no folder for " + filePath);
+            Engine.coroutines.Add(StartFailed(microphoneAllowed ? "no folder for " + filePath : "no microphone"));
             return;
         }
         recordingPath = filePath;
         startTime = Time.time;
+    }
+
+    /// <summary>
+    /// The device reports the failure in a later frame, after startRecording has returned.
+    /// </summary>
+    static IEnumerator StartFailed(string error)
+    {
+        AudioRecorderAndroidManager.startRecordingFailedEvent?.Invoke(error);
+        yield break;
     }
 
     /// <summary>

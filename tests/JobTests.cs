@@ -202,6 +202,20 @@ public class JobTests
         Assert.Equal("RIFF", System.Text.Encoding.ASCII.GetString(wav, 0, 4));
         Assert.Equal(16, BitConverter.ToInt16(wav, 34));
         Assert.InRange((wav.Length - 44) / (float)BitConverter.ToInt32(wav, 28), 1.95f, 2.05f);
+        AudioRecorderAndroid.microphoneAllowed = false;
+        try
+        {
+            Assert.Contains("state 3", scene.Run("RecButton OnClick"));
+            line = scene.Run("wait 0.1");
+            Assert.Contains("state 0 | clips zombie:idle |", line);
+            Assert.Contains("Rec not ticked", line);
+            Assert.Contains("StartRecord: no microphone", line);
+            Assert.False(scene.music.IsRecording);
+        }
+        finally
+        {
+            AudioRecorderAndroid.microphoneAllowed = true;
+        }
     }
 
     [Fact]
@@ -243,6 +257,9 @@ public class JobTests
         Assert.StartsWith("PoyavlenieBluda", Sound.clip.name);
         Assert.Contains("sounds Zombie:Muchanie1 |", scene.Run("Zombie PlayQueued Muchanie"));
         Assert.Contains("sounds - |", scene.Run("Zombie Stop"));
+        scene.zombie.AudioControllerScript.GameSounds.Add(new GameSound { Name = "Silence", Loop = true });
+        Assert.Contains("sounds - |", scene.Run("Zombie PlayQueued Silence"));
+        Assert.Contains("sounds - |", scene.Run("wait 0.1"));
     }
 
     [Fact]
