@@ -34,11 +34,11 @@ public class AnimSwitcher : MonoBehaviour {
         CallingGO.SendMessage(methodName, SendMessageOptions.DontRequireReceiver);
     }
 
-    public void InvokeMethodWithParams(string metNparams)
+    public void InvokeMethodWithParams(string methodAndArgument)
     {
         // Expects "Method:argument"; the text between the first and second colon is sent as one
         // string.
-        string[] buttonInput = metNparams.Split(new char[]{':'});
+        string[] buttonInput = methodAndArgument.Split(new char[]{':'});
         CallingGO.SendMessage(buttonInput[0], buttonInput[1], SendMessageOptions.DontRequireReceiver);
     }
 

@@ -7,7 +7,7 @@ using UnityEngine;
 public class BasicState
 {
     /// <summary>
-    /// CrateState has no case for ST_NONE, so that id gives null.
+    /// CreateState has no case for ST_NONE, so that id gives null.
     /// </summary>
     public const int	ST_NONE = -1;
     public const int	ST_IDLE = 0;			
@@ -86,7 +86,7 @@ public class BasicState
     //======================================================================================================================
     // STATIC METHODS
     //======================================================================================================================
-    public static BasicState CrateState(Zombie target, int id)
+    public static BasicState CreateState(Zombie target, int id)
     {
         switch (id)
         {

@@ -49,13 +49,13 @@ public class MusicController : MonoBehaviour
     {
         // Random.value lies in [0, 1], so names run audioFile0.wav to audioFile100.wav and repeats
         // are possible.
-        int test = (int)(UnityEngine.Random.value * 100);
+        int fileNumber = (int)(UnityEngine.Random.value * 100);
 
-        string finalFilename = string.Format("audioFile{0}", test) + ".wav";
+        string finalFilename = string.Format("audioFile{0}", fileNumber) + ".wav";
 
         Output = Output + "Start record. File: " + finalFilename + "\n";
 
-        AudioRecorderAndroid.startRecording(MusicController.GetDataPatch() + @"/" + finalFilename);
+        AudioRecorderAndroid.startRecording(MusicController.GetDataPath() + @"/" + finalFilename);
 
         // State 3 is shown while recording; FinishRecord and OnFail return to state 0.
         Zombie.Instance.ChangeState(3);
@@ -140,7 +140,7 @@ public class MusicController : MonoBehaviour
     /// <summary>
     /// Returns the folder that new recordings are written to.
     /// </summary>
-    public static string GetDataPatch()
+    public static string GetDataPath()
     {
         string dataPath = null;
         switch (Application.platform)

@@ -5,7 +5,7 @@ using UnityEngine;
 /// </summary>
 public class Recorder : MonoBehaviour
 {
-    private int offest;
+    private int offset;
     private float[] samples;
     private int recordStartPosition;
     private int recordEndPosition;

@@ -38,7 +38,7 @@ public class Zombie : MonoBehaviour
 	private GameObject tool;
 	private GameObject effect;
 	
-	private bool rd = false;
+	private bool isRagdoll = false;
 	private bool isScrolling = false;
 	private Vector3 prevPos = Vector3.zero;
 	
@@ -60,7 +60,7 @@ public class Zombie : MonoBehaviour
 	void Start () 
 	{
 		model = transform.FindChild("zombie");
-		currentState = BasicState.CrateState(this,0);
+		currentState = BasicState.CreateState(this,0);
 
         TapjoyAndroid.init("YOUR_TAPJOY_APP_ID", "YOUR_TAPJOY_SECRET_KEY", false);
     }
@@ -225,7 +225,7 @@ public class Zombie : MonoBehaviour
 	
 	public void Ragdoll()
 	{
-		if(rd)
+		if(isRagdoll)
 			DeactivateRagdoll();
 		else 
 			ActivateRagdoll();
@@ -248,7 +248,7 @@ public class Zombie : MonoBehaviour
 		model.animation.enabled = false;
 		RagdollCols.ForEach((p) => p.enabled = true);
 		RagdollRBs.ForEach((p) => {p.useGravity = true; p.isKinematic = false;});
-		rd = true;
+		isRagdoll = true;
 	}
 	
 	public void DeactivateRagdoll()
@@ -261,7 +261,7 @@ public class Zombie : MonoBehaviour
 		model.transform.localPosition = Vector3.zero;
 		model.transform.rotation = Quaternion.identity;
 		model.animation.enabled = true;
-		rd = false;
+		isRagdoll = false;
 		RagdollActivator.active = true;		
 		// A zero target slides all panels back to where they started.
 		PanelSliders.ForEach((p)=>{p.target = Vector3.zero; p.enabled = true;});
@@ -269,11 +269,11 @@ public class Zombie : MonoBehaviour
 	
 	public void ChangeState(int stateId)
 	{
-		// CrateState may return null for an id it does not handle, and the character then falls
+		// CreateState may return null for an id it does not handle, and the character then falls
 		// back to state 0, so currentState is never left null.
-		currentState = BasicState.CrateState(this,stateId);
+		currentState = BasicState.CreateState(this,stateId);
 		if(currentState == null)
-			currentState = BasicState.CrateState(this, 0);
+			currentState = BasicState.CreateState(this, 0);
 	}
 	
 	public void BaseballHit()
