@@ -58,7 +58,7 @@ public class MusicController : MonoBehaviour
         AudioRecorderAndroid.startRecording(MusicController.GetDataPath() + @"/" + finalFilename);
 
         // State 3 is shown while recording; FinishRecord and OnFail return to state 0.
-        Zombie.Instance.ChangeState(3);
+        Zombie.Instance.ChangeState(BasicState.ST_LISTENING);
         IsRecording = true;
     }
 
@@ -75,7 +75,7 @@ public class MusicController : MonoBehaviour
 
 
         IsRecording = false;
-        Zombie.Instance.ChangeState(0);
+        Zombie.Instance.ChangeState(BasicState.ST_IDLE);
     }
 
     public void PlayRecording()
@@ -107,7 +107,7 @@ public class MusicController : MonoBehaviour
     public void OnFail(string _message)
     {
         Output += "Fail after record\n";
-        Zombie.Instance.ChangeState(0);
+        Zombie.Instance.ChangeState(BasicState.ST_IDLE);
         IsRecording = false;
     }
 
@@ -118,7 +118,7 @@ public class MusicController : MonoBehaviour
         // Playing at 0.85 pitch also slows playback to 85% speed.
         Source.pitch = 0.85f;
         Source.Play();
-        Zombie.Instance.ChangeState(4);
+        Zombie.Instance.ChangeState(BasicState.ST_TALKING);
 
         IsRecording = false;
     }
@@ -126,7 +126,7 @@ public class MusicController : MonoBehaviour
     public void StartRecordFail(string error)
     {
         Output = Output + "StartRecord: " + error + "\n";
-        Zombie.Instance.ChangeState(0);
+        Zombie.Instance.ChangeState(BasicState.ST_IDLE);
         IsRecording = false;
         Zombie.Instance.RecButton.isChecked = false;
     }

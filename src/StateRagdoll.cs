@@ -9,7 +9,7 @@ public class StateRagdoll : BasicState
     }
 
     /// <summary>
-    /// Returns 0 to leave the ragdoll state and returns its own id to stay in it.
+    /// Returns ST_IDLE to leave the ragdoll state and returns its own id to stay in it.
     /// </summary>
     public override int Update()
     {
@@ -19,7 +19,7 @@ public class StateRagdoll : BasicState
             if (timeToDeactivate <= 0)
             {
                 target.Ragdoll();
-                return 0;
+                return ST_IDLE;
             }
         }
         else

@@ -76,7 +76,7 @@ public class StateWalk : BasicState
                 else
                 {
                     target.Stop();
-                    target.transform.localRotation = new Quaternion(0,0,0,1);
+                    target.transform.localRotation = Quaternion.identity;
                     return ST_IDLE;
                 }
                 break;

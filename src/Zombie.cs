@@ -48,7 +48,7 @@ public class Zombie : MonoBehaviour
 	
 	public bool CanRec()
 	{
-		return currentState.id == 0;
+		return currentState.id == BasicState.ST_IDLE;
 	}
 	
 	void Awake()
@@ -60,7 +60,7 @@ public class Zombie : MonoBehaviour
 	void Start () 
 	{
 		model = transform.FindChild("zombie");
-		currentState = BasicState.CreateState(this,0);
+		currentState = BasicState.CreateState(this, BasicState.ST_IDLE);
 
         TapjoyAndroid.init("YOUR_TAPJOY_APP_ID", "YOUR_TAPJOY_SECRET_KEY", false);
     }
@@ -74,7 +74,7 @@ public class Zombie : MonoBehaviour
 		int stateId = currentState.Update();
 		if(stateId != currentState.id)
 			ChangeState(stateId);
-		if(currentState.id == 10)
+		if(currentState.id == BasicState.ST_RAGDOLL)
 		{
 			if(Input.GetMouseButtonDown(0))
 			{
@@ -83,8 +83,7 @@ public class Zombie : MonoBehaviour
 				// grabs; hit.rigidbody becomes the joint's connected body.
 				if(Physics.Raycast(Camera.main.ScreenPointToRay(Input.mousePosition), out hit, 10000, 1 << 8))
 				{
-					Vector3 point = hit.point;
-					dummy.position = point;
+					dummy.position = hit.point;
 					dummy.GetComponent<SpringJoint>().connectedBody = hit.rigidbody;
 					dummy.gameObject.SetActiveRecursively(true);
 					isScrolling = true;
@@ -113,7 +112,7 @@ public class Zombie : MonoBehaviour
 	{
 		if(state)
 		{
-            if (currentState.id == 0)
+            if (currentState.id == BasicState.ST_IDLE)
             {
                 MusicController.Instance.StartRecording();
             }
@@ -128,10 +127,10 @@ public class Zombie : MonoBehaviour
 		{
 			// Stopping has effect only in state 3, and it always returns to state 0 after the
 			// recording stops.
-			if(currentState.id == 3)
+			if(currentState.id == BasicState.ST_LISTENING)
             {
                 MusicController.Instance.StopRecording();
-				ChangeState(0);
+				ChangeState(BasicState.ST_IDLE);
             }
 		}
 	}
@@ -139,7 +138,7 @@ public class Zombie : MonoBehaviour
     public void Play()
     {
         // Playback starts only from state 0, and the play and stop buttons swap only when it does.
-        if (currentState.id == 0)
+        if (currentState.id == BasicState.ST_IDLE)
         {
             MusicController.Instance.PlayRecording();
             PlayButton.SetActiveRecursively(false);
@@ -150,7 +149,7 @@ public class Zombie : MonoBehaviour
     public void StopPlay()
     {
         // Stopping playback is honoured only in state 4.
-        if (currentState.id == 4)
+        if (currentState.id == BasicState.ST_TALKING)
         {
             MusicController.Instance.StopPlaying();
             PlayButton.SetActiveRecursively(true);
@@ -180,32 +179,32 @@ public class Zombie : MonoBehaviour
 	
 	public void Feed()
 	{
-		if(currentState.id == 0)
-		ChangeState(5);
+		if(currentState.id == BasicState.ST_IDLE)
+		ChangeState(BasicState.ST_FOOD);
 	}
 	
 	public void ShootAnim()
 	{
-		if(currentState.id == 0)
-		ChangeState(6);
+		if(currentState.id == BasicState.ST_IDLE)
+		ChangeState(BasicState.ST_SHOOT);
 	}
 	
 	public void Sleep()
 	{
-		if(currentState.id == 0)
-		ChangeState(1);
+		if(currentState.id == BasicState.ST_IDLE)
+		ChangeState(BasicState.ST_SLEEP);
 	}
 	
 	public void Walk()
 	{
-		if(currentState.id == 0)
-		ChangeState(7);
+		if(currentState.id == BasicState.ST_IDLE)
+		ChangeState(BasicState.ST_WALK);
 	}
 	
 	public void Baseball()
 	{
-		if(currentState.id == 0)
-		ChangeState(8);
+		if(currentState.id == BasicState.ST_IDLE)
+		ChangeState(BasicState.ST_BASEBALL);
 	}
 	
 	/// <summary>
@@ -214,13 +213,13 @@ public class Zombie : MonoBehaviour
 	/// </summary>
 	public void SwipeHead()
 	{
-		ChangeState(9);
+		ChangeState(BasicState.ST_SWIPEHEAD);
 	}
 
     public void ChestGame()
     {
-        if (currentState.id == 0)
-            ChangeState(11);
+        if (currentState.id == BasicState.ST_IDLE)
+            ChangeState(BasicState.ST_CHEST);
     }
 	
 	public void Ragdoll()
@@ -244,7 +243,7 @@ public class Zombie : MonoBehaviour
 		RagdollActivator.active = false;
 		// Switch to state 10 before the rigidbodies turn physical, because Update handles dragging
 		// only while the state id is 10.
-		ChangeState(10);
+		ChangeState(BasicState.ST_RAGDOLL);
 		model.animation.enabled = false;
 		RagdollCols.ForEach((p) => p.enabled = true);
 		RagdollRBs.ForEach((p) => {p.useGravity = true; p.isKinematic = false;});
@@ -253,7 +252,7 @@ public class Zombie : MonoBehaviour
 	
 	public void DeactivateRagdoll()
 	{
-		ChangeState(0);
+		ChangeState(BasicState.ST_IDLE);
 		RagdollCols.ForEach((p) => p.enabled = false);
 		RagdollRBs.ForEach((p) => {p.useGravity = false; p.isKinematic = true;});
 		// Resets the model to the origin with no rotation, since physics may have moved it while
@@ -273,7 +272,7 @@ public class Zombie : MonoBehaviour
 		// back to state 0, so currentState is never left null.
 		currentState = BasicState.CreateState(this,stateId);
 		if(currentState == null)
-			currentState = BasicState.CreateState(this, 0);
+			currentState = BasicState.CreateState(this, BasicState.ST_IDLE);
 	}
 	
 	public void BaseballHit()
