@@ -9,9 +9,9 @@ using Xunit;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 /// <summary>
-/// Each job of shared/JOBS.md through the example's scene, then the rules the jobs rest on.
+/// What the toy does, through the example's scene, then the rules that it rests on.
 /// </summary>
-public class JobTests
+public class ZombieTests
 {
     readonly Scene scene = new Scene();
 
@@ -28,7 +28,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job01_StartIdlesAndInitsTheAds()
+    public void StartIdlesAndInitsTheAds()
     {
         var console = Console.Out;
         var output = new StringWriter();
@@ -40,7 +40,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job02_IdleActsAfterSevenSeconds()
+    public void IdleActsAfterSevenSeconds()
     {
         Assert.Contains("state 0", scene.Run("wait 6.9"));
         scene.Run("wait 0.3");
@@ -50,7 +50,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job03_SleepsInACoffinUntilAPress()
+    public void SleepsInACoffinUntilAPress()
     {
         string line = scene.Run("Zombie Sleep");
         Assert.Contains("state 1 | clips zombie:sleepStart2 |", line);
@@ -66,7 +66,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job04_EatsWithAFoodProp()
+    public void EatsWithAFoodProp()
     {
         string line = scene.Run("Zombie Feed");
         Assert.Contains("state 5 | clips zombie:eat |", line);
@@ -77,7 +77,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job05_Shoots()
+    public void Shoots()
     {
         string line = scene.Run("Zombie ShootAnim");
         Assert.Contains("state 6 | clips zombie:shoot |", line);
@@ -86,7 +86,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job06_WalksOffLeftAndBackFromTheRight()
+    public void WalksOffLeftAndBackFromTheRight()
     {
         Assert.Contains("state 7 | clips zombie:walk |", scene.Run("Zombie Walk"));
         var sounds = new List<string>();
@@ -112,7 +112,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job07_HitsWithABatOnAPress()
+    public void HitsWithABatOnAPress()
     {
         string line = scene.Run("Zombie Baseball");
         Assert.Contains("state 8 | clips zombie:baseballStart |", line);
@@ -130,7 +130,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job08_SwipesTheHeadOnAClickOrFromAnyState()
+    public void SwipesTheHeadOnAClickOrFromAnyState()
     {
         Assert.Contains("state 9 | clips zombie:swipeStart |", scene.Run("click 400 312"));
         Assert.Contains("clips zombie:swipeNoHead |", scene.Run("wait 1"));
@@ -141,7 +141,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job09_RagdollIsDraggedAndRestored()
+    public void RagdollIsDraggedAndRestored()
     {
         scene.Run("click 400 204");
         Assert.Equal(10, State);
@@ -164,7 +164,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job10_ChestGameIsWonOrLost()
+    public void ChestGameIsWonOrLost()
     {
         foreach (bool win in new[] { true, false })
         {
@@ -188,7 +188,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job11_RecordsToAWavFile()
+    public void RecordsToAWavFile()
     {
         string line = scene.Run("RecButton OnClick");
         Assert.Contains("state 3 | clips zombie:listening |", line);
@@ -219,7 +219,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job12_PlaysTheRecordingLowerUntilItEndsOrIsStopped()
+    public void PlaysTheRecordingLowerUntilItEndsOrIsStopped()
     {
         Record(2);
         Assert.Contains("Stop shown", scene.Run("Zombie Play"));
@@ -237,7 +237,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job13_DeletesTheRecording()
+    public void DeletesTheRecording()
     {
         Record(1);
         string file = scene.music.SoundFileName;
@@ -250,7 +250,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job14_PlaysSounds()
+    public void PlaysSounds()
     {
         Assert.Contains("sounds Zombie:PoyavlenieGroba1 |", scene.Run("Zombie Play PoyavlenieGroba"));
         scene.Run("Zombie PlayRandom PoyavlenieBluda");
@@ -263,7 +263,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job15_AnimSwitcherPlaysClipsAndCallsTheZombie()
+    public void AnimSwitcherPlaysClipsAndCallsTheZombie()
     {
         var console = Console.Error;
         var errors = new StringWriter();
@@ -284,7 +284,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job16_ViewportFollowsItsAnchors()
+    public void ViewportFollowsItsAnchors()
     {
         Assert.Contains("viewport (0.65, 0.6, 0.3, 0.3) size 0.3", scene.Status());
         Find("TopLeft").transform.position = new Vector3(0, 8, 0);
@@ -295,7 +295,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job17_EscapeQuits()
+    public void EscapeQuits()
     {
         scene.Run("wait 0.1");
         Assert.False(Application.quitRequested);
